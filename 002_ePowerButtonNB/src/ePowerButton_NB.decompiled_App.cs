@@ -21,6 +21,8 @@ public partial class App : Application
 		Turn_Display_Off
 	}
 
+	internal static string WindowTitle;
+
 	private static int WM_SYSCOMMAND = 274;
 
 	private static int SC_MONITORPOWER = 61808;
@@ -63,6 +65,7 @@ public partial class App : Application
 			// FindWindow can locate it. The en-US culture without user overrides keeps the
 			// title-casing stable.
 			text2 = new global::System.Globalization.CultureInfo("en-US", useUserOverride: false).TextInfo.ToTitleCase(text) + text2;
+			WindowTitle = text2;
 			int num = FindWindow(null, text2);
 			// When an instance already exists, argument runs do nothing. A bare run sends it the
 			// custom message 32769 (WM_APP + 1).
@@ -76,34 +79,7 @@ public partial class App : Application
 			}
 			else if (args.Length != 0)
 			{
-				if (args[0] == "1")
-				{
-					global::System.Windows.Forms.Application.SetSuspendState(global::System.Windows.Forms.PowerState.Suspend, force: true, disableWakeEvent: false);
-				}
-				else if (args[0] == "2")
-				{
-					global::System.Windows.Forms.Application.SetSuspendState(global::System.Windows.Forms.PowerState.Hibernate, force: true, disableWakeEvent: false);
-				}
-				else if (args[0] == "3")
-				{
-					// When updates are pending, a plain shutdown (1) is used. Otherwise 4194305 is
-					// EWX_SHUTDOWN plus EWX_HYBRID_SHUTDOWN.
-					if (DoShutdownAndUpdate())
-					{
-						Win32Methods.DoExitWin(1);
-					}
-					else
-					{
-						Win32Methods.DoExitWin(4194305);
-					}
-				}
-				else if (args[0] == "4")
-				{
-					bool flag = true;
-					// The -1 target broadcasts to all top-level windows. lParam 2 turns the
-					// display off, while -1 would turn it on.
-					SendMessage(-1, WM_SYSCOMMAND, SC_MONITORPOWER, flag ? 2 : (-1));
-				}
+				RunCommand(args[0]);
 				// This is a separate if, not else-if, so "-s" still reaches here. Any unknown
 				// argument does nothing.
 				if (args[0] == "-s")
@@ -115,6 +91,41 @@ public partial class App : Application
 			{
 				apprun_check("0");
 			}
+		}
+	}
+
+	/// <summary>
+	/// Runs the action of argument "1" to "4"; the window's buttons call it too.
+	/// </summary>
+	internal static void RunCommand(string command)
+	{
+		if (command == "1")
+		{
+			global::System.Windows.Forms.Application.SetSuspendState(global::System.Windows.Forms.PowerState.Suspend, force: true, disableWakeEvent: false);
+		}
+		else if (command == "2")
+		{
+			global::System.Windows.Forms.Application.SetSuspendState(global::System.Windows.Forms.PowerState.Hibernate, force: true, disableWakeEvent: false);
+		}
+		else if (command == "3")
+		{
+			// When updates are pending, a plain shutdown (1) is used. Otherwise 4194305 is
+			// EWX_SHUTDOWN plus EWX_HYBRID_SHUTDOWN.
+			if (DoShutdownAndUpdate())
+			{
+				Win32Methods.DoExitWin(1);
+			}
+			else
+			{
+				Win32Methods.DoExitWin(4194305);
+			}
+		}
+		else if (command == "4")
+		{
+			bool flag = true;
+			// The -1 target broadcasts to all top-level windows. lParam 2 turns the
+			// display off, while -1 would turn it on.
+			SendMessage(-1, WM_SYSCOMMAND, SC_MONITORPOWER, flag ? 2 : (-1));
 		}
 	}
 

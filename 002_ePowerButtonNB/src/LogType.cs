@@ -1,0 +1,8 @@
+namespace ePowerButton_NB;
+
+public enum LogType
+{
+	Info,
+	Warning,
+	Error
+}
