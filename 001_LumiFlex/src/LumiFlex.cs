@@ -79,7 +79,7 @@ namespace LumiFlex {
                 _host.StopLoadingAnimation(this._pluginID);
             }
             catch (Exception ex){
-                TsDotNetLib.Log.LogWrite(this._host.Log, LogType.ERROR, MethodBase.GetCurrentMethod().Name, "An error occurred: " + ex.Message);
+                ePowerButton_NB.Log.LogWrite(this._host.Log, ePowerButton_NB.LogType.Error, MethodBase.GetCurrentMethod().Name, "An error occurred: " + ex.Message);
             }
         }
         #endregion
