@@ -69,7 +69,11 @@ namespace LumiFlex {
                         // The setting is saved only when the start or close call does not throw,
                         // so a failed start leaves the previous value in place.
                         TsDotNetLib.Registry.SetValueLM(this._host.QuickAccessRegPath, "SunlightReadingEnabled", (uint)state);
-                    } catch (Exception) {
+                    } catch (Exception ex) {
+                        // A failed start or close is logged, and the toggle goes back to the state
+                        // that the helper is still in.
+                        ePowerButton_NB.Log.LogWrite(this._host.Log, ePowerButton_NB.LogType.Error, nameof(radioBtn_RadioChanged), "An error occurred: " + ex.Message);
+                        if (!rslt) radioButton.Dispatcher.Invoke(() => radioButton.IsChecked = state == 0);
                     }
                     // The short pause keeps the loading animation visible for at least 100 ms.
                     System.Threading.Thread.Sleep(100);

@@ -42,18 +42,28 @@ internal class Win32Methods
 	internal const int EWX_HYBRID_SHUTDOWN = 4194304;
 
 	/// <summary>
-	/// This takes a screen DC on each read and never releases it. 88 and 90 are LOGPIXELSX and
-	/// LOGPIXELSY.
+	/// Each read takes a screen DC and releases it. 88 and 90 are LOGPIXELSX and LOGPIXELSY.
 	/// </summary>
-	public static double GetDpiX => GetDeviceCaps(GetDC(IntPtr.Zero), 88);
+	public static double GetDpiX => GetScreenDeviceCaps(88);
 
-	public static double GetDpiY => GetDeviceCaps(GetDC(IntPtr.Zero), 90);
+	public static double GetDpiY => GetScreenDeviceCaps(90);
+
+	private static int GetScreenDeviceCaps(int index)
+	{
+		IntPtr hdc = GetDC(IntPtr.Zero);
+		int caps = GetDeviceCaps(hdc, index);
+		ReleaseDC(IntPtr.Zero, hdc);
+		return caps;
+	}
 
 	[DllImport("gdi32.dll")]
 	public static extern int GetDeviceCaps(IntPtr hdc, int Index);
 
 	[DllImport("user32.dll")]
 	public static extern IntPtr GetDC(IntPtr Hwnd);
+
+	[DllImport("user32.dll")]
+	public static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
 
 	[DllImport("shell32.dll")]
 	public static extern int ShellExecute(IntPtr hwnd, string lpszOp, string lpszFile, string lpszParams, string lpszDir, int FsShowCmd);
