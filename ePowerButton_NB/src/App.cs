@@ -109,15 +109,14 @@ public partial class App : Application
 		}
 		else if (command == "3")
 		{
-			// When updates are pending, a plain shutdown (1) is used. Otherwise 4194305 is
-			// EWX_SHUTDOWN plus EWX_HYBRID_SHUTDOWN.
+			// When updates are pending, a plain shutdown is used; otherwise a hybrid one.
 			if (DoShutdownAndUpdate())
 			{
-				Win32Methods.DoExitWin(1);
+				Win32Methods.DoExitWin(Win32Methods.EWX_SHUTDOWN);
 			}
 			else
 			{
-				Win32Methods.DoExitWin(4194305);
+				Win32Methods.DoExitWin(Win32Methods.EWX_SHUTDOWN | Win32Methods.EWX_HYBRID_SHUTDOWN);
 			}
 		}
 		else if (command == "4")

@@ -42,11 +42,11 @@ internal class Win32Methods
 	internal const int EWX_HYBRID_SHUTDOWN = 4194304;
 
 	/// <summary>
-	/// Each read takes a screen DC and releases it. 88 and 90 are LOGPIXELSX and LOGPIXELSY.
+	/// Each read takes a screen DC and releases it.
 	/// </summary>
-	public static double GetDpiX => GetScreenDeviceCaps(88);
+	public static double GetDpiX => GetScreenDeviceCaps(LOGPIXELSX);
 
-	public static double GetDpiY => GetScreenDeviceCaps(90);
+	public static double GetDpiY => GetScreenDeviceCaps(LOGPIXELSY);
 
 	private static int GetScreenDeviceCaps(int index)
 	{
@@ -96,15 +96,14 @@ internal class Win32Methods
 		// LUID_AND_ATTRIBUTES entry. Count must stay 1.
 		TokPriv1Luid tokPriv1Luid = default(TokPriv1Luid);
 		IntPtr phtok = IntPtr.Zero;
-		// 40 is TOKEN_QUERY (8) plus TOKEN_ADJUST_PRIVILEGES (32). Both are needed to enable the
-		// shutdown privilege. Return values here and below are not checked.
-		OpenProcessToken(currentProcess, 40, ref phtok);
+		// Both rights are needed to enable the shutdown privilege. Return values here and below
+		// are not checked.
+		OpenProcessToken(currentProcess, TOKEN_QUERY | TOKEN_ADJUST_PRIVILEGES, ref phtok);
 		tokPriv1Luid.Count = 1;
 		tokPriv1Luid.Luid = 0L;
-		// 2 is SE_PRIVILEGE_ENABLED. Without this privilege ExitWindowsEx refuses to shut the
-		// machine down.
-		tokPriv1Luid.Attr = 2;
-		LookupPrivilegeValue(null, "SeShutdownPrivilege", ref tokPriv1Luid.Luid);
+		// Without this privilege ExitWindowsEx refuses to shut the machine down.
+		tokPriv1Luid.Attr = SE_PRIVILEGE_ENABLED;
+		LookupPrivilegeValue(null, SE_SHUTDOWN_NAME, ref tokPriv1Luid.Luid);
 		// A buffer length of 0 with null pointers means the previous privilege state is not
 		// returned.
 		AdjustTokenPrivileges(phtok, disall: false, ref tokPriv1Luid, 0, IntPtr.Zero, IntPtr.Zero);
