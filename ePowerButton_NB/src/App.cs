@@ -1,9 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using System.Globalization;
+using System.Security.Principal;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
 using Microsoft.Win32;
 
 namespace ePowerButton_NB;
@@ -47,14 +47,14 @@ public partial class App : Application
 	{
 		if (!CheckGuestAccount())
 		{
-			string text = "Alririo";
-			string text2 = " Power Button";
+			string manufacturerName = "Alririo";
+			string title = " Power Button";
 			RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\OEM\\Quick Access", writable: false);
 			if (registryKey != null)
 			{
 				try
 				{
-					text = registryKey.GetValue("Manufacturer_Name").ToString();
+					manufacturerName = registryKey.GetValue("Manufacturer_Name").ToString();
 				}
 				catch
 				{
@@ -64,18 +64,18 @@ public partial class App : Application
 			// The window title is built the same way as the running instance's title, so
 			// FindWindow can locate it. The en-US culture without user overrides keeps the
 			// title-casing stable.
-			text2 = new global::System.Globalization.CultureInfo("en-US", useUserOverride: false).TextInfo.ToTitleCase(text) + text2;
-			WindowTitle = text2;
-			int num = FindWindow(null, text2);
+			title = new CultureInfo("en-US", useUserOverride: false).TextInfo.ToTitleCase(manufacturerName) + title;
+			WindowTitle = title;
+			int hWnd = FindWindow(null, title);
 			// When an instance already exists, argument runs do nothing. A bare run sends it the
 			// custom message 32769 (WM_APP + 1).
-			if (num > 0)
+			if (hWnd > 0)
 			{
 				if (args.Length != 0)
 				{
 					return;
 				}
-				SendMessage(num, 32769, 0, 0);
+				SendMessage(hWnd, 32769, 0, 0);
 			}
 			else if (args.Length != 0)
 			{
@@ -101,11 +101,11 @@ public partial class App : Application
 	{
 		if (command == "1")
 		{
-			global::System.Windows.Forms.Application.SetSuspendState(global::System.Windows.Forms.PowerState.Suspend, force: true, disableWakeEvent: false);
+			System.Windows.Forms.Application.SetSuspendState(System.Windows.Forms.PowerState.Suspend, force: true, disableWakeEvent: false);
 		}
 		else if (command == "2")
 		{
-			global::System.Windows.Forms.Application.SetSuspendState(global::System.Windows.Forms.PowerState.Hibernate, force: true, disableWakeEvent: false);
+			System.Windows.Forms.Application.SetSuspendState(System.Windows.Forms.PowerState.Hibernate, force: true, disableWakeEvent: false);
 		}
 		else if (command == "3")
 		{
@@ -121,10 +121,9 @@ public partial class App : Application
 		}
 		else if (command == "4")
 		{
-			bool flag = true;
 			// The -1 target broadcasts to all top-level windows. lParam 2 turns the
 			// display off, while -1 would turn it on.
-			SendMessage(-1, WM_SYSCOMMAND, SC_MONITORPOWER, flag ? 2 : (-1));
+			SendMessage(-1, WM_SYSCOMMAND, SC_MONITORPOWER, 2);
 		}
 	}
 
@@ -134,15 +133,14 @@ public partial class App : Application
 		app.InitializeComponent();
 		Process currentProcess = Process.GetCurrentProcess();
 		Process[] processesByName = Process.GetProcessesByName(currentProcess.ProcessName);
-		bool flag = false;
 		// The window is shown in normal mode unless the argument is "-s".
-		flag = command != "-s";
+		bool showWindow = command != "-s";
 		if (processesByName.Length == 1)
 		{
-			app.Run(new MainWindow(flag));
+			app.Run(new MainWindow(showWindow));
 			return;
 		}
-		bool flag2 = false;
+		bool startWindow = false;
 		for (int i = 0; i < processesByName.Length; i++)
 		{
 			if (processesByName[i].Id == currentProcess.Id)
@@ -156,14 +154,14 @@ public partial class App : Application
 				ShowWindowAsync(processesByName[i].MainWindowHandle, 1);
 				SetForegroundWindow(processesByName[i].MainWindowHandle);
 				SetActiveWindow(processesByName[i].MainWindowHandle);
-				flag2 = false;
+				startWindow = false;
 				break;
 			}
-			flag2 = true;
+			startWindow = true;
 		}
-		if (flag2)
+		if (startWindow)
 		{
-			app.Run(new MainWindow(flag));
+			app.Run(new MainWindow(showWindow));
 		}
 	}
 
@@ -174,13 +172,8 @@ public partial class App : Application
 
 	private static bool CheckGuestAccount()
 	{
-		// Guest accounts get false from Main, so the program exits with no effect.
-		bool result = false;
-		if (new System.Security.Principal.WindowsIdentity(System.Security.Principal.WindowsIdentity.GetCurrent().Token).IsGuest)
-		{
-			result = true;
-		}
-		return result;
+		// True for a guest account; Main then exits with no effect.
+		return new WindowsIdentity(WindowsIdentity.GetCurrent().Token).IsGuest;
 	}
 
 	private static bool DoShutdownAndUpdate()
@@ -199,20 +192,20 @@ public partial class App : Application
 				{
 					// The stored value must look like "yyyy-M-d H:m:s". A missing time part
 					// throws, and the catch turns that into false.
-					string[] array = value.ToString().Split(' ');
-					string[] array2 = array[0].Split('-');
-					string[] array3 = array[1].Split(':');
-					DateTime value2 = new DateTime(int.Parse(array2[0]), int.Parse(array2[1]), int.Parse(array2[2]), int.Parse(array3[0]), int.Parse(array3[1]), int.Parse(array3[2]));
-					value2 = value2.AddDays(-1.0);
-					value2 = value2.AddHours(-15.0);
-					DateTime now = System.DateTime.Now;
-					if (now.Ticks - value2.Ticks > 0)
+					string[] parts = value.ToString().Split(' ');
+					string[] date = parts[0].Split('-');
+					string[] time = parts[1].Split(':');
+					DateTime notificationTime = new DateTime(int.Parse(date[0]), int.Parse(date[1]), int.Parse(date[2]), int.Parse(time[0]), int.Parse(time[1]), int.Parse(time[2]));
+					notificationTime = notificationTime.AddDays(-1.0);
+					notificationTime = notificationTime.AddHours(-15.0);
+					DateTime now = DateTime.Now;
+					if (now.Ticks - notificationTime.Ticks > 0)
 					{
 						return true;
 					}
 				}
 			}
-			catch (global::System.Exception)
+			catch (Exception)
 			{
 				return false;
 			}

@@ -10,7 +10,7 @@ namespace ePowerButton_NB;
 /// </summary>
 public class MainWindow : Window
 {
-	public MainWindow(bool flag)
+	public MainWindow(bool showWindow)
 	{
 		Title = App.WindowTitle;
 		SizeToContent = SizeToContent.WidthAndHeight;
@@ -25,7 +25,7 @@ public class MainWindow : Window
 		Content = panel;
 		// "-s": Application.Run shows the window once, so it starts minimized and hides itself
 		// when loaded; its handle stays, so FindWindow and message 32769 still reach it.
-		if (!flag)
+		if (!showWindow)
 		{
 			ShowInTaskbar = false;
 			ShowActivated = false;
